@@ -29,10 +29,7 @@ namespace GetStatus
         static string CreateDateFileName()
         {
             DateTime dt = DateTime.Now;
-            dt = dt.ToLocalTime();
-            string ret = dt.Year + "-" + dt.Month + "-" + dt.Day + "_XDKML_Status.html";
-
-            return ret;
+            return dt.Year + "-" + dt.Month + "-" + dt.Day + "_XDKML_Status.html";
         }
 
         static void usage()
